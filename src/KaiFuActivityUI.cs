@@ -180,7 +180,7 @@ public class KaiFuActivityUI : ComponentBase
     /// <param name="isFromClickTag">是否是点击标签跳转</param>
     public void InitPanel(SMDKaiFuPaiHangRankData vRank, bool isFromClickTag = false)
     {
-        CanOpenIndexId = 1000;
+        CanOpenIndexId = int.MaxValue;
         vCurRank.Clear();
         vCurRank.AddRange(vRank.RankList);
         MyRank = GetMyRank();
@@ -343,7 +343,7 @@ public class KaiFuActivityUI : ComponentBase
                                 x < GameManager.gameManager.PlayerDataPool.GetKaiFuPaiHangRank()[vType.ID / 100 - 1].RankList.Count;
                                 x++)
                             {
-                                if (((vNode.ID / 100 == 5
+                                if (((vType.ID / 100 == 5 || vType.ID / 100 == 4 || vType.ID / 100 == 10
                                       ? GameManager.gameManager.PlayerDataPool.GetKaiFuPaiHangRank()[vType.ID / 100 - 1]
                                           .RankList[x].LongParam1
                                       : GameManager.gameManager.PlayerDataPool.GetKaiFuPaiHangRank()[vType.ID / 100 - 1]
@@ -859,8 +859,7 @@ public class KaiFuActivityUI : ComponentBase
                 int dwStage = GetTagStage(vTab, false);
 
                 // Tiers with an ID above the claimable one are shown as reached. InitPanel sets
-                // CanOpenIndexId to 1000 beforehand, so with no claimable tier this applies only
-                // to IDs above 1000.
+                // CanOpenIndexId to int.MaxValue beforehand, so with no claimable tier none is.
                 if (CanOpenIndexId < vTab.ID)
                 {
                     dwStage = (int)EKaiFuPaiHang_Stage.EType_dacheng;
