@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Shark;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,7 @@ static class Game
         UIManager.CloseUI(UIInfo.KaiFuActivityTip);
         UIManager.CloseUI(UIInfo.HelpTipsUI);
         GameManager.gameManager = new GameManager();
+        NetworkSystem.Instance = new NetworkSystem();
         Server = GameServer.Load();
         edit?.Invoke(Server.Data);
         NetworkSystem.Instance.Connect(Server);
@@ -51,8 +53,33 @@ static class Game
         Node(sPath).GetComponent<UIButton>().OnClick();
     }
 
-    public static string Tab(int nIndex, string sChild)
+    public static KaiFuActivityUI Screen()
     {
-        return "KaiFuActivityUI/Scroll View/TagList/" + nIndex + "/" + sChild;
+        return Node("KaiFuActivityUI").GetComponent<KaiFuActivityUI>();
+    }
+
+    // What the console shows, out and error, while action runs.
+    public static string Output(Action action)
+    {
+        StringWriter vWriter = new StringWriter();
+        TextWriter vOut = Console.Out;
+        TextWriter vError = Console.Error;
+        Console.SetOut(vWriter);
+        Console.SetError(vWriter);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(vOut);
+            Console.SetError(vError);
+        }
+        return vWriter.ToString();
+    }
+
+    public static string Tab(int nIndex, string sChild = null)
+    {
+        return "KaiFuActivityUI/Scroll View/TagList/" + nIndex + (sChild == null ? "" : "/" + sChild);
     }
 }
