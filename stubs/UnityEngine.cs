@@ -65,6 +65,21 @@ namespace UnityEngine
             return m_lstComponent.Find(type.IsInstanceOfType);
         }
 
+        // The components of type T on this node and every node below it.
+        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+        {
+            List<T> vFound = new List<T>();
+            if (includeInactive || activeSelf)
+            {
+                vFound.AddRange(m_lstComponent.FindAll(c => c is T).ConvertAll(c => (T)c));
+                for (int i = 0; i < transform.childCount; i++)
+                {
+                    vFound.AddRange(transform.GetChild(i).gameObject.GetComponentsInChildren<T>(includeInactive));
+                }
+            }
+            return vFound.ToArray();
+        }
+
         public T AddComponent<T>() where T : Component
         {
             return (T)AddComponent(typeof(T));

@@ -49,14 +49,15 @@ namespace Shark
             callback?.Invoke(true, null);
         }
 
+        // 界面及其下的组件执行 OnDestroy，再移除界面
         public static void CloseUI(UIInfo info)
         {
             GameObject go;
             if (m_dicShowUI.Remove(info, out go))
             {
-                if (info.CompType != null)
+                foreach (ComponentBase vComp in go.GetComponentsInChildren<ComponentBase>(true))
                 {
-                    ((ComponentBase)go.GetComponent(info.CompType)).OnDestroy();
+                    vComp.OnDestroy();
                 }
                 UnityEngine.Object.Destroy(go);
             }
