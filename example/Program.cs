@@ -30,9 +30,9 @@ while ((sLine = Console.ReadLine()) != null)
         }
         vButton.OnClick();
     }
-    else if (vWords[0] == "wait" && vWords.Length == 2)
+    else if (vWords[0] == "wait" && vWords.Length == 2 && double.TryParse(vWords[1], out double dSeconds))
     {
-        nDeltaMs = (long)(double.Parse(vWords[1]) * 1000);
+        nDeltaMs = (long)(dSeconds * 1000);
     }
     else if (vWords[0] == "open")
     {
