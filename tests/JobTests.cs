@@ -140,6 +140,7 @@ public class JobTests
 
         Game.Open(d => { d.Player.MissionFlags = new() { 602 }; d.Player.MissionData[12] = 0; });
         Assert.True(Game.Shown(Game.Tab(0, "RedPoint")));
+        Assert.True(Game.Shown(Game.Tab(0, "ActiveBg")));
     }
 
     [Fact]
