@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Shark;
 using UnityEngine;
@@ -76,6 +77,19 @@ static class Game
             Console.SetError(vError);
         }
         return vWriter.ToString();
+    }
+
+    const string RewardGrid = "KaiFuActivityUI/MainPanel/RankPanel/RewardInfo/Scroll View/Grid";
+
+    // The reward tiers as drawn, top to bottom: "<ID> 名次.. 目标.. 阶段<stage>".
+    public static List<string> Tiers()
+    {
+        List<string> vTiers = new List<string>();
+        for (int i = 0; i < Node(RewardGrid).childCount; i++)
+        {
+            vTiers.Add(Node(RewardGrid).GetChild(i).GetComponent<UILabel>().text);
+        }
+        return vTiers;
     }
 
     public static string Tab(int nIndex, string sChild = null)

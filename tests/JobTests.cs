@@ -29,7 +29,7 @@ public class JobTests
         Assert.False(Game.Shown(RankPanel + "TextureList/4"));
         Assert.Equal("提升神兽的途径", Game.Text(RankPanel + "RecommendInfo/Tips"));
         Assert.Equal("世界Boss", Game.Node(RankPanel + "RecommendInfo/ItemGrid").GetChild(0).GetComponent<UILabel>().text);
-        Assert.Equal("500 名次1 目标50000 阶段-1", Game.Node(RankPanel + "RewardInfo/Scroll View/Grid").GetChild(0).GetComponent<UILabel>().text);
+        Assert.Equal("500 名次1 目标50000 阶段-1", Game.Tiers()[0]);
         Assert.True(Game.Shown(Game.Tab(11, "RedPoint")));
         Assert.True(Game.Shown(Game.Tab(0)));
     }
@@ -45,7 +45,7 @@ public class JobTests
         Assert.Equal("第2名", Game.Text(RankPanel + "MyInfo/Rank"));
         Assert.Equal("我的神兽战力", Game.Text(RankPanel + "MyInfo/Tips"));
         Assert.Equal("120000", Game.Text(RankPanel + "MyInfo/Info"));
-        Assert.Equal("500 名次1 目标50000 阶段1", Game.Node(RankPanel + "RewardInfo/Scroll View/Grid").GetChild(0).GetComponent<UILabel>().text);
+        Assert.Equal("500 名次1 目标50000 阶段1", Game.Tiers()[0]);
         Assert.True(Game.Shown(Game.Tab(1, "RedPoint")));
     }
 

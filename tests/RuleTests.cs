@@ -4,19 +4,6 @@ using Xunit;
 // The rules that the jobs rest on, related cases grouped.
 public class RuleTests
 {
-    const string RewardGrid = "KaiFuActivityUI/MainPanel/RankPanel/RewardInfo/Scroll View/Grid";
-
-    // The reward tiers as drawn, top to bottom: "<ID> 名次.. 目标.. 阶段<stage>".
-    static List<string> Tiers()
-    {
-        List<string> vTiers = new List<string>();
-        for (int i = 0; i < Game.Node(RewardGrid).childCount; i++)
-        {
-            vTiers.Add(Game.Node(RewardGrid).GetChild(i).GetComponent<UILabel>().text);
-        }
-        return vTiers;
-    }
-
     [Fact]
     public void EndedContestRankedByLongScoreGetsItsRedPoint()
     {
@@ -34,7 +21,7 @@ public class RuleTests
         Game.Open(d => { d.OpenDaysAgo = 9; d.Player.MissionFlags.Clear(); });
         Game.Frame();
 
-        List<string> vTiers = Tiers();
+        List<string> vTiers = Game.Tiers();
         Assert.StartsWith("1000 ", vTiers[0]);
         Assert.Equal(5, vTiers.Count);
         Assert.DoesNotContain(vTiers, t => t.EndsWith("阶段3"));
@@ -57,16 +44,16 @@ public class RuleTests
         Game.Open(d => { d.OpenDaysAgo = 5; d.Player.MissionFlags.Clear(); });
         Game.Frame();
         Game.Click(Game.Tab(4));
-        List<string> vTiers = Tiers();
+        List<string> vTiers = Game.Tiers();
         Assert.Equal("401 名次3 目标100000 阶段2", vTiers[0]);     // first claimable first
         Assert.Equal("400 名次1 目标100000 阶段4", vTiers[1]);     // rank limit 1
         Assert.Equal("402 名次10 目标100000 阶段3", vTiers[2]);    // later ones reached
 
         Game.Click(Game.Tab(3));                                    // not on the board
-        Assert.All(Tiers(), t => Assert.EndsWith("阶段4", t));
+        Assert.All(Game.Tiers(), t => Assert.EndsWith("阶段4", t));
         Game.Click(Game.Tab(2));                                    // claimed bit set
-        Assert.StartsWith("200 ", Tiers()[0]);
-        Assert.EndsWith("阶段5", Tiers()[0]);
+        Assert.StartsWith("200 ", Game.Tiers()[0]);
+        Assert.EndsWith("阶段5", Game.Tiers()[0]);
     }
 
     [Fact]
