@@ -3,7 +3,6 @@ using System;
 using System.Text;
 using UnityEngine;
 using Shark;
-using SimpleJson;
 
 // 开服排行
 public class KaiFuActivityUI : ComponentBase
