@@ -74,8 +74,8 @@ public class KaiFuActivityUI : ComponentBase
     private GameObject itemRoot03;
     private GameObject itemRoot04;
 
-    private bool m_FristEnter = true;
-    private int m_FristRedIndex = -1;
+    private bool m_FirstEnter = true;
+    private int m_FirstRedIndex = -1;
 
     private UILabel m_ZheKouShopName;
     private GameObject m_ZheKouShopPanel;
@@ -138,8 +138,8 @@ public class KaiFuActivityUI : ComponentBase
         base.OnDestroy();
         OnDisable();
 
-        m_FristRedIndex = -1;
-        m_FristEnter = false;
+        m_FirstRedIndex = -1;
+        m_FirstEnter = false;
     }
 
 
@@ -353,9 +353,9 @@ public class KaiFuActivityUI : ComponentBase
                                     // The first contest with a red point is remembered only on
                                     // first entry, so Init can open that tab when no contest is
                                     // currently running.
-                                    if (m_FristEnter == true && m_FristRedIndex == -1)
+                                    if (m_FirstEnter == true && m_FirstRedIndex == -1)
                                     {
-                                        m_FristRedIndex = i;
+                                        m_FirstRedIndex = i;
                                     }
 
                                     vTransform.Find(i + "/RedPoint").gameObject.SetActive(true);
@@ -470,12 +470,12 @@ public class KaiFuActivityUI : ComponentBase
         }
 
         // 没有开放标签时默认进入第一个
-        bool isDefaltShow = false;
+        bool isDefaultShow = false;
         // No contest is running, so fall back to contest 1 and allow the first-red-point redirect
         // below.
         if (nIndex == -1)
         {
-            isDefaltShow = true;
+            isDefaultShow = true;
             nIndex = 1;
         }
 
@@ -496,11 +496,11 @@ public class KaiFuActivityUI : ComponentBase
         SetRechargeTagLockState();
 
         CG_GetKaiFuPaiHang_Ask vNetData = new CG_GetKaiFuPaiHang_Ask();
-        if (isDefaltShow && m_FristEnter && m_FristRedIndex != -1)
+        if (isDefaultShow && m_FirstEnter && m_FirstRedIndex != -1)
         {
-            nIndex = m_FristRedIndex;
-            m_FristRedIndex = -1;
-            m_FristEnter = false;
+            nIndex = m_FirstRedIndex;
+            m_FirstRedIndex = -1;
+            m_FirstEnter = false;
         }
         // This reads the row without a null check, so nIndex must name an existing contest row at
         // this point.
