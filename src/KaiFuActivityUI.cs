@@ -693,25 +693,25 @@ public class KaiFuActivityUI : ComponentBase
                     go.transform.Find("Lvl").GetComponent<UILabel>().text = vCurRank[i].LongParam1.ToString();
                     break;
                 case (int)EKaiFuPaiHang_Type.EType_Mount:
-                    FB_PetBase vNode1 = FB_PetBaseProvider.Instance.GetDataById(vCurRank[i].IntParam1);
-                    if (vNode1 != null)
+                    FB_PetBase vPetNode = FB_PetBaseProvider.Instance.GetDataById(vCurRank[i].IntParam1);
+                    if (vPetNode != null)
                     {
-                        go.transform.Find("Lvl").GetComponent<UILabel>().text = vNode1.Step + StrDictionary.GetClientDictionaryString(1662355) + vNode1.Level + Utils.Ji;
+                        go.transform.Find("Lvl").GetComponent<UILabel>().text = vPetNode.Step + StrDictionary.GetClientDictionaryString(1662355) + vPetNode.Level + Utils.Ji;
                     }
                     break;
                 case (int)EKaiFuPaiHang_Type.EType_Wing:
                     go.transform.Find("Lvl").GetComponent<UILabel>().text = vCurRank[i].IntParam1.ToString();
-                    FB_WingBase vNode2 = FB_WingBaseProvider.Instance.GetDataById(vCurRank[i].IntParam1);
-                    if (vNode2 != null)
+                    FB_WingBase vWingNode = FB_WingBaseProvider.Instance.GetDataById(vCurRank[i].IntParam1);
+                    if (vWingNode != null)
                     {
                         //一阶一星的显示，如#{1}阶#{s2}星的"一阶"可以不显示
-                        if (vNode2.FloorLevel == 1)
+                        if (vWingNode.FloorLevel == 1)
                         {
-                            go.transform.Find("Lvl").GetComponent<UILabel>().text = vNode2.Name + "一星";
+                            go.transform.Find("Lvl").GetComponent<UILabel>().text = vWingNode.Name + "一星";
                         }
                         else
                         {
-                            go.transform.Find("Lvl").GetComponent<UILabel>().text = vNode2.Name;
+                            go.transform.Find("Lvl").GetComponent<UILabel>().text = vWingNode.Name;
                         }
                     }
                     break;
@@ -897,10 +897,10 @@ public class KaiFuActivityUI : ComponentBase
             EndTime = vTimingData.AddDays(vNode.EndDays);
         }
 
-        DateTime endTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
-        if (EndTime > endTime)
+        DateTime curTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
+        if (EndTime > curTime)
         {
-            TimeSpan ts = EndTime - endTime;
+            TimeSpan ts = EndTime - curTime;
 
             // The label is rebuilt only when the seconds part changes, which skips string building
             // on ticks within the same second.
@@ -1182,10 +1182,10 @@ public class KaiFuActivityUI : ComponentBase
                 }
                 else
                 {
-                    FB_PetBase vNode1 = FB_PetBaseProvider.Instance.GetDataById(vCurRank[MyRank].IntParam1);
-                    if (vNode1 != null)
+                    FB_PetBase vPetNode = FB_PetBaseProvider.Instance.GetDataById(vCurRank[MyRank].IntParam1);
+                    if (vPetNode != null)
                     {
-                        m_MyInfo.text = vNode1.Step + StrDictionary.GetClientDictionaryString(1662355) + vNode1.Level + Utils.Ji;
+                        m_MyInfo.text = vPetNode.Step + StrDictionary.GetClientDictionaryString(1662355) + vPetNode.Level + Utils.Ji;
                     }
                 }
                 break;
@@ -1197,17 +1197,17 @@ public class KaiFuActivityUI : ComponentBase
                 }
                 else
                 {
-                    FB_WingBase vNode2 = FB_WingBaseProvider.Instance.GetDataById(vCurRank[MyRank].IntParam1);
-                    if (vNode2 != null)
+                    FB_WingBase vWingNode = FB_WingBaseProvider.Instance.GetDataById(vCurRank[MyRank].IntParam1);
+                    if (vWingNode != null)
                     {
                         //一阶一星的显示，如#{1}阶#{2}星的"一阶"可以不显示
-                        if (vNode2.FloorLevel == 1)
+                        if (vWingNode.FloorLevel == 1)
                         {
-                            m_MyInfo.text = vNode2.Name + "一星";
+                            m_MyInfo.text = vWingNode.Name + "一星";
                         }
                         else
                         {
-                            m_MyInfo.text = vNode2.Name;
+                            m_MyInfo.text = vWingNode.Name;
                         }
                     }
                 }
@@ -1305,23 +1305,23 @@ public class KaiFuActivityUI : ComponentBase
             GameManager.gameManager.ServerCfg.ServerOpenDate.Day);
         DateTime timeBegin;
         DateTime curTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
-        TimeSpan endTime;
+        TimeSpan timeToBegin;
 
         List<FB_ZheKouShangDian> vLst = FB_ZheKouShangDianProvider.Instance.ListData;
 
         // Finds discount items whose start, KaiFuPaiHangId days after the open date, is still
         // ahead but less than a day away. The shop counts as sold out only if every such item has
         // reached its maximum buy count. With no such items, it also counts as sold out.
-        for (int nIndex = 0; nIndex < vLst.Count; nIndex++)
+        for (int i = 0; i < vLst.Count; i++)
         {
-            timeBegin = vTimingData.AddDays(vLst[nIndex].KaiFuPaiHangId);
+            timeBegin = vTimingData.AddDays(vLst[i].KaiFuPaiHangId);
             if (timeBegin > curTime)
             {
-                endTime = timeBegin - curTime;
-                if (endTime.Days == 0)
+                timeToBegin = timeBegin - curTime;
+                if (timeToBegin.Days == 0)
                 {
-                    SMDZheKouShangDianUnit vBuyData = GameManager.gameManager.PlayerDataPool.GetZheKouShangDianUnit(vLst[nIndex].ID);
-                    if (vBuyData == null || vBuyData.BuyCount != vLst[nIndex].MaxCount)
+                    SMDZheKouShangDianUnit vBuyData = GameManager.gameManager.PlayerDataPool.GetZheKouShangDianUnit(vLst[i].ID);
+                    if (vBuyData == null || vBuyData.BuyCount != vLst[i].MaxCount)
                     {
                         return false;
                     }
