@@ -290,7 +290,7 @@ public class KaiFuActivityUI : ComponentBase
                 return;
 
             // 取消新图标显示
-            if((int)vData.MFId >= 400 && (int)vData.MFId <= 799 && vData.IsShowNewIcon
+            if(vData.MFId >= 400 && vData.MFId <= 799 && vData.IsShowNewIcon
                 && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)vData.MFId))
             {
                 CG_CancelNewIcon_Ask vNetData = new CG_CancelNewIcon_Ask();
@@ -389,7 +389,7 @@ public class KaiFuActivityUI : ComponentBase
             return false;
 
         // 显示新图标
-        if ((int)vData.MFId >= 400 && (int)vData.MFId <= 799 && vData.IsShowNewIcon)
+        if (vData.MFId >= 400 && vData.MFId <= 799 && vData.IsShowNewIcon)
         {
             m_NewIcon.SetActive(GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)vData.MFId));
             isShowNewIcon = GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)vData.MFId);
@@ -1023,11 +1023,8 @@ public class KaiFuActivityUI : ComponentBase
         {
             nData = vCurRank[MyRank].LongParam1;
         }
-        bool bCanOpenIndex = true;
         int nGoal;
 
-        bool bCond1;
-        bool bCond2;
         // A type ID's hundreds part is its contest and its last digit picks the goal slot: an ID
         // ending in 6 reads goal index 1, any other reads goal index 0. For example, type 506
         // belongs to contest 5 and compares against GetGoalList(1).
@@ -1043,14 +1040,11 @@ public class KaiFuActivityUI : ComponentBase
 
         // A PaiHangIndex of -1 means the tier has no rank limit; otherwise the player's zero-based
         // rank must be below it, so PaiHangIndex 3 admits ranks 1 to 3.
-        bCond1 = vTab.PaiHangIndex == -1;
-        bCond2 = vTab.PaiHangIndex != -1 && MyRank < vTab.PaiHangIndex;
-        bCond1 = bCond1 || bCond2;
+        bool bInRank = vTab.PaiHangIndex == -1 || MyRank < vTab.PaiHangIndex;
 
-        if (bCond1 && nData >= nGoal && bCanOpenIndex)
+        if (bInRank && nData >= nGoal)
         {
             if (IsUpdateIndex == true) CanOpenIndexId = vTab.ID;
-            bCanOpenIndex = false;
             stage = (int)EKaiFuPaiHang_Stage.EType_CanOpen;
         }
         else
@@ -1339,7 +1333,7 @@ public class KaiFuActivityUI : ComponentBase
             return;
 
         // 取消新图标显示
-        if ((int)vData.MFId >= 400 && (int)vData.MFId <= 799 && vData.IsShowNewIcon
+        if (vData.MFId >= 400 && vData.MFId <= 799 && vData.IsShowNewIcon
             && GameManager.gameManager.MissionManager.Missions.GetMissionFlagById((EMissionFlagId)vData.MFId))
         {
             CG_CancelNewIcon_Ask vNetData = new CG_CancelNewIcon_Ask();
@@ -1358,7 +1352,7 @@ public class KaiFuActivityUI : ComponentBase
     private void UpdateTagList()
     {
         Transform vTransform = m_TypeList.transform;
-        for (int i = 1; i < ((int)EKaiFuPaiHang_Type.EType_Max); i++)
+        for (int i = 1; i < (int)EKaiFuPaiHang_Type.EType_Max; i++)
         {
             switch (GetTagStage(i))
             {
