@@ -257,7 +257,7 @@ public class KaiFuActivityUI : ComponentBase
             m_TextList.transform.Find((i + 1).ToString()).gameObject.SetActive(false);
         }
         // Only textures 1 to 10 are named per contest; other indices show no texture.
-        if (nIndex < 11)
+        if (nIndex < (int)EKaiFuPaiHang_Type.EType_Max)
         {
             m_TextList.transform.Find(nIndex.ToString()).gameObject.SetActive(true);
         }
@@ -342,7 +342,7 @@ public class KaiFuActivityUI : ComponentBase
                                 x < GameManager.gameManager.PlayerDataPool.GetKaiFuPaiHangRank()[vType.ID / 100 - 1].RankList.Count;
                                 x++)
                             {
-                                if (((vType.ID / 100 == 5 || vType.ID / 100 == 4 || vType.ID / 100 == 10
+                                if (((vType.ID / 100 == (int)EKaiFuPaiHang_Type.EType_ShenShou || vType.ID / 100 == (int)EKaiFuPaiHang_Type.EType_Combat || vType.ID / 100 == (int)EKaiFuPaiHang_Type.EType_Combat2
                                       ? GameManager.gameManager.PlayerDataPool.GetKaiFuPaiHangRank()[vType.ID / 100 - 1]
                                           .RankList[x].LongParam1
                                       : GameManager.gameManager.PlayerDataPool.GetKaiFuPaiHangRank()[vType.ID / 100 - 1]
@@ -1000,9 +1000,9 @@ public class KaiFuActivityUI : ComponentBase
         // contest 3.
         int stage = GetTagStage(vTab.ID / 100);
 
-        // Stages -1, 0 and 1 mean the contest is unknown, not open yet or still running, so no
-        // reward check applies and the contest stage is returned as it is.
-        if (-1 == stage || 0 == stage || 1 == stage)
+        // While the contest is unknown (-1), not open yet or still running, no reward check
+        // applies and the contest stage is returned as it is.
+        if (-1 == stage || (int)EKaiFuPaiHang_Stage.EType_NoOpen == stage || (int)EKaiFuPaiHang_Stage.EType_Opening == stage)
         {
             nTagStage = stage;
             return stage;
@@ -1019,7 +1019,7 @@ public class KaiFuActivityUI : ComponentBase
         long nData = vCurRank[MyRank].IntParam1;
         // Contests 4, 5 and 10 rank by a long score held in LongParam1; all others use IntParam1.
         // The same split drives the row text in ShowRank and UpdateRankInfo.
-        if (vTab.ID / 100 == 5 || vTab.ID / 100 == 4 || vTab.ID / 100 == 10)
+        if (vTab.ID / 100 == (int)EKaiFuPaiHang_Type.EType_ShenShou || vTab.ID / 100 == (int)EKaiFuPaiHang_Type.EType_Combat || vTab.ID / 100 == (int)EKaiFuPaiHang_Type.EType_Combat2)
         {
             nData = vCurRank[MyRank].LongParam1;
         }
