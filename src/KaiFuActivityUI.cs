@@ -27,8 +27,8 @@ public class KaiFuActivityUI : ComponentBase
         EType_NoOpen    = 0,   // 没开放
         EType_Opening   = 1,   // 正在开启
         EType_CanOpen   = 2,   // 可以领取
-        EType_dacheng   = 3,   // 未达成
-        EType_NodaCheng = 4,   // 未达成
+        EType_DaCheng   = 3,   // 已达成
+        EType_NoDaCheng = 4,   // 未达成
         EType_Opened    = 5,   // 已经达成领取
         EType_NoOpening = 6,   // 结束
     }
@@ -861,7 +861,7 @@ public class KaiFuActivityUI : ComponentBase
                 // CanOpenIndexId to int.MaxValue beforehand, so with no claimable tier none is.
                 if (CanOpenIndexId < vTab.ID)
                 {
-                    dwStage = (int)EKaiFuPaiHang_Stage.EType_dacheng;
+                    dwStage = (int)EKaiFuPaiHang_Stage.EType_DaCheng;
                 }
                 if (-1 == Stage)
                 {
@@ -1011,7 +1011,7 @@ public class KaiFuActivityUI : ComponentBase
         // If the player is absent from the leaderboard, no tier can be reached.
         if (MyRank == -1)
         {
-            return (int)EKaiFuPaiHang_Stage.EType_NodaCheng;
+            return (int)EKaiFuPaiHang_Stage.EType_NoDaCheng;
         }
 
         // MyRank was set by GetMyRank against vCurRank, so this index is in range whenever MyRank
@@ -1049,7 +1049,7 @@ public class KaiFuActivityUI : ComponentBase
         }
         else
         {
-            stage = (int)EKaiFuPaiHang_Stage.EType_NodaCheng;
+            stage = (int)EKaiFuPaiHang_Stage.EType_NoDaCheng;
         }
 
         // nTagStage carries state between calls. Once one tier in this pass has become claimable,
@@ -1058,10 +1058,10 @@ public class KaiFuActivityUI : ComponentBase
         if (nTagStage == (int)EKaiFuPaiHang_Stage.EType_CanOpen)
         {
             if (stage == (int)EKaiFuPaiHang_Stage.EType_CanOpen)
-                stage = (int)EKaiFuPaiHang_Stage.EType_dacheng;
+                stage = (int)EKaiFuPaiHang_Stage.EType_DaCheng;
             if (BitOperator.GetBitFlag(GameManager.gameManager.MissionManager.Missions.GetMissionDataById(EMissionDataId.EMDID_KaiFuPaiHangBossIndex), vTab.ID / 100))
             {
-                if (stage != (int)EKaiFuPaiHang_Stage.EType_NodaCheng)
+                if (stage != (int)EKaiFuPaiHang_Stage.EType_NoDaCheng)
                 {
                     stage = (int)EKaiFuPaiHang_Stage.EType_Opened;
                 }
@@ -1069,7 +1069,7 @@ public class KaiFuActivityUI : ComponentBase
         }
         else
         {
-            if (stage != (int)EKaiFuPaiHang_Stage.EType_NodaCheng)
+            if (stage != (int)EKaiFuPaiHang_Stage.EType_NoDaCheng)
             {
                 nTagStage = stage;
             }
