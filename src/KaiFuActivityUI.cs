@@ -966,20 +966,20 @@ public class KaiFuActivityUI : ComponentBase
         int stage = -1;
         DateTime vCurTime = new DateTime(ServerTimeHelper.CurServerTime * 10000);
         DateTime vTimingData = new DateTime(GameManager.gameManager.ServerCfg.ServerOpenDate.Year, GameManager.gameManager.ServerCfg.ServerOpenDate.Month, GameManager.gameManager.ServerCfg.ServerOpenDate.Day);
-        DateTime vTime1 = vTimingData;
-        DateTime vTime2 = vTime1.AddDays(1);
+        DateTime vOpenTime = vTimingData;
+        DateTime vEndTime = vOpenTime.AddDays(1);
         FB_KaiFuPaiHang vTab = FB_KaiFuPaiHangProvider.Instance.GetDataById(value);
         if (null != vTab)
         {
-            vTime1 = vTimingData.AddDays(vTab.OpenDay);
-            vTime2 = vTimingData.AddDays(vTab.EndDays);
+            vOpenTime = vTimingData.AddDays(vTab.OpenDay);
+            vEndTime = vTimingData.AddDays(vTab.EndDays);
         }
 
-        if (vCurTime >= vTime2)
+        if (vCurTime >= vEndTime)
         {
             stage = (int)EKaiFuPaiHang_Stage.EType_NoOpening;
         }
-        else if (vCurTime >= vTime1 && vCurTime < vTime2)
+        else if (vCurTime >= vOpenTime && vCurTime < vEndTime)
         {
             stage = (int)EKaiFuPaiHang_Stage.EType_Opening;
         }
